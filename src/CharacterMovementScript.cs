@@ -78,6 +78,7 @@ public class CharacterMovementScript : MonoBehaviour
         Crouch();
         Crawl();
         Climb();
+        Cover();
         Gravity();
         Grounded();
         Animate();
