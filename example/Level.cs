@@ -73,13 +73,13 @@ public class Level
 
         Crate = Make("Crate", new Vector3(-4, 0, 3), layer: ClimbableLayer);
         Box(Crate, new Vector3(2, 1, 2), new Vector3(0, 0.5f, 0));
-        Box(Make("CoverWall", new Vector3(4, 0, 3), tag: "Cover", layer: CoverLayer), new Vector3(2, 2, 0.3f), new Vector3(0, 1, 0));
+        Box(Make("CoverWall", new Vector3(4, 0.5f, 3), tag: "Cover", layer: CoverLayer), new Vector3(2, 2, 0.3f), new Vector3(0, 0.5f, 0));
         Hostage = Make("Hostage", new Vector3(8, 0, 3), tag: "Hostage");
         Box(Hostage, new Vector3(0.6f, 1.8f, 0.6f), new Vector3(0, 0.9f, 0));
         Enemy = Make("Enemy", new Vector3(0, 0, 10), tag: "Enemy");
         Box(Enemy, new Vector3(1.2f, 1.7f, 0.6f), new Vector3(0, 0.85f, 0));
         Serialized(Enemy.AddComponent<Enemy>(), "maxHealth", 50);
-        Box(Child(Enemy, "Head", new Vector3(0, 1.9f, 0), "EnemyPart"), new Vector3(0.5f, 0.4f, 0.5f));
+        Box(Child(Enemy, "Head", new Vector3(0, 1.9f, 0), "EnemyPart"), new Vector3(1, 0.4f, 0.6f));
         LooseCrate = Make("LooseCrate", new Vector3(-8, 0, 10));
         Box(LooseCrate, new Vector3(1.5f, 2, 1.5f), new Vector3(0, 1, 0));
         LooseCrate.AddComponent<Rigidbody>();
