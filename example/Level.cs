@@ -9,7 +9,7 @@ using UnityEngine.UI;
 public class Level
 {
     public const int ClimbableLayer = 6, CoverLayer = 7, PlayerLayer = 3;
-    public readonly GameObject Player, PlayerBody, Camera, DeathPanel, CrossHair, Enemy, Hostage, Crate, LooseCrate, WallCameraModel, TurretModel;
+    public readonly GameObject Player, PlayerBody, Camera, DeathPanel, CrossHair, Enemy, Hostage, LooseCrate, WallCameraModel, TurretModel;
     public readonly GameManager Manager;
     public readonly WallCamera WallCamera;
     public readonly GameObject[] Weapons;
@@ -71,8 +71,7 @@ public class Level
         cam.collisionLayer = 1 | 1 << ClimbableLayer | 1 << CoverLayer;
         cam.mat = PlayerBody.AddComponent<Renderer>();
 
-        Crate = Make("Crate", new Vector3(-4, 0, 3), layer: ClimbableLayer);
-        Box(Crate, new Vector3(2, 1, 2), new Vector3(0, 0.5f, 0));
+        Box(Make("Crate", new Vector3(-4, 0, 3), layer: ClimbableLayer), new Vector3(2, 1, 2), new Vector3(0, 0.5f, 0));
         Box(Make("CoverWall", new Vector3(4, 0.5f, 3), tag: "Cover", layer: CoverLayer), new Vector3(2, 2, 0.3f), new Vector3(0, 0.5f, 0));
         Hostage = Make("Hostage", new Vector3(8, 0, 3), tag: "Hostage");
         Box(Hostage, new Vector3(0.6f, 1.8f, 0.6f), new Vector3(0, 0.9f, 0));
