@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -11,12 +10,13 @@ var controller = level.Player.GetComponent<CharacterController>();
 var health = level.Player.GetComponent<Health>();
 var shooting = level.Player.transform.GetComponentInChildren<PlayerShooting>();
 var animator = level.PlayerBody.GetComponent<Animator>();
+var enemy = level.Enemy.GetComponent<Enemy>();
+var view = level.Player.GetComponent<PlayerFieldOfView>();
 string[] bools = { "isMoving", "isSprinting", "isCrouching", "isCrouchWalking", "isCrawling" };
 string line;
 while ((line = Console.ReadLine()) != null)
 {
     level.Run(line);
-    var enemy = level.Enemy.GetComponent<Enemy>();
     Console.WriteLine($"t={Time.time:F2} pos={level.Player.transform.position} crouch={player.isCrouching} crawl={player.isCrawling} " +
         $"height={controller.height:F2} carrying={player.carryingBody} anim=[{string.Join(",", bools.Where(animator.GetBool))}] " +
         $"health={health.currentHealth} deathPanel={level.DeathPanel.activeSelf} ammo={shooting.bulletCounter.text} " +
@@ -25,5 +25,5 @@ while ((line = Console.ReadLine()) != null)
         $"camera={level.Camera.transform.position} dissolve={level.PlayerBody.GetComponent<Renderer>().material.GetFloat("_DissolveAmount"):F2} " +
         $"alarm={level.Manager.BaseAlerted} wallcam={level.WallCamera.currentDetectionTime:F2} turretYaw={level.TurretModel.transform.eulerAngles.y:F0} " +
         $"enemy={enemy.currentHealth} {level.Enemy.tag} hostage={level.Hostage.transform.position} " +
-        $"covers={level.Player.GetComponent<PlayerFieldOfView>().availableCovers?.Count}");
+        $"covers={view.availableCovers?.Count}");
 }

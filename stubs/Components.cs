@@ -43,11 +43,12 @@ namespace UnityEngine
             for (int axis = 0; axis < 3; axis++)
             {
                 float step = motion[axis];
+                if (step == 0) continue;
                 Bounds from = bounds;
                 foreach (Collider other in EngineLoop.All<Collider>().Where(c => c != this && !c.isTrigger))
                 {
                     Bounds b = other.bounds;
-                    if (step == 0 || !from.Overlaps(b, axis)) continue;
+                    if (!from.Overlaps(b, axis)) continue;
                     if (from.Overlaps(b) && (b.center[axis] - from.center[axis]) * step > 0) step = 0;
                     if (step > 0 && b.min[axis] >= from.max[axis] - 1e-4f) step = Math.Min(step, b.min[axis] - from.max[axis]);
                     if (step < 0 && b.max[axis] <= from.min[axis] + 1e-4f) step = Math.Max(step, b.max[axis] - from.min[axis]);

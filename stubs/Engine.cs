@@ -14,7 +14,7 @@ namespace UnityEngine
         internal static readonly List<(GameObject obj, float at)> destroys = new();
         static HashSet<(Collider trigger, Collider other)> touching = new();
 
-        internal static IEnumerable<T> All<T>() =>
+        internal static List<T> All<T>() =>
             objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         public static void Frame(float deltaTime)
@@ -33,7 +33,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
 
             var now = new HashSet<(Collider, Collider)>();
-            List<Collider> colliders = All<Collider>().ToList();
+            List<Collider> colliders = All<Collider>();
             foreach (Collider trigger in colliders.Where(c => c.isTrigger))
                 foreach (Collider other in colliders.Where(c => !c.isTrigger && (c is CharacterController || c.GetComponent<Rigidbody>() != null)))
                     if (other.gameObject != trigger.gameObject && trigger.bounds.Overlaps(other.bounds))
