@@ -32,7 +32,7 @@ public class CharacterMovementScript : MonoBehaviour
     bool isInCover;
     bool isClimbing;
     public bool carryingBody;
-    float crawlingHeight;
+    float crawlingHeight = 0.6f;
     float groundCheckRadius = 0.5f;
     float pressAmount;
 

@@ -166,6 +166,10 @@ public class playerCamera : MonoBehaviour
                     mat.material.SetFloat("_DissolveAmount", -hitDistance + .9f);
                 }
             }
+            else
+            {
+                mat.material.SetFloat("_DissolveAmount", -0.1f);
+            }
         }
 
         else

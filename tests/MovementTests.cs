@@ -49,6 +49,7 @@ public class MovementTests : SceneTest
         level.Run("Crouch x20");
         level.Run("x2");
         Assert.True(Animator.GetBool("isCrawling"));
+        Assert.Equal(0.6f, Height);
         level.Run("Crouch");
         level.Run("x2");
         Assert.False(Animator.GetBool("isCrawling"));
