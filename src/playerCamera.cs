@@ -50,7 +50,7 @@ public class playerCamera : MonoBehaviour
         TakeInput();
         TpsCamera();
         AimCamera();
-        CameraCollusion();
+        CameraCollision();
     }
 
     void TakeInput()
@@ -150,7 +150,7 @@ public class playerCamera : MonoBehaviour
         }
     }
 
-    void CameraCollusion()
+    void CameraCollision()
     {
         Vector3 cameraDirection = transform.position - playerTransform.position;
         float rayDistance = cameraDirection.magnitude;
